@@ -1,0 +1,35 @@
+using System;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Landfall.TABS;
+
+namespace EvreTo.角色类.青铜石像23
+{
+    public class 场景管理器添加隐藏物体 : MonoBehaviour
+    {
+        public 场景管理器添加隐藏物体 ()
+		{
+			SceneManager.sceneLoaded += SceneLoaded;
+			return;
+		}
+
+        /// <summary>
+        /// Runs on every scene load. Only the scene named 05_AsiaTemple_VC gets the prefab, and it
+        /// is placed at the world origin.
+        /// </summary>
+        public void SceneLoaded(Scene scene, LoadSceneMode loadSceneMode)
+		{
+			bool 判断是否是目标场景 = scene.name == "05_AsiaTemple_VC";
+			if (判断是否是目标场景)
+			{
+                // 实例化预制体
+                GameObject 隐藏物体 = UnityEngine.Object.Instantiate<GameObject>(UManager.modsb.LoadAsset<GameObject>("青龙石像隐藏项目"));
+                
+                // 把位置设置为 0,0,0
+                隐藏物体.transform.position = Vector3.zero;
+			}
+			
+			return;
+		}
+    }
+}

@@ -1,0 +1,55 @@
+using UnityEngine;
+using EvreTo.角色类.补丁存储类;
+using EvreTo.补丁;
+
+namespace EvreTo.角色类.补丁存储类
+{
+    /// <summary>
+    /// Registers its GameObject with 补丁是否开启静态类 while active, and unregisters it on destroy.
+    /// </summary>
+    public class 模组功能识别类 : MonoBehaviour
+    {
+        // 标记是否已将组件添加到实体集合
+        private bool _isAdded = false;
+
+        void Start()
+        {
+            // 检查是否有效且激活
+            if ((UnityEngine.Object)base.gameObject != (UnityEngine.Object)null && base.gameObject.activeInHierarchy)
+            {
+                // 将组件添加到实体集合
+                补丁是否开启静态类.添加实体(this);
+                _isAdded = true;
+                UnityEngine.Debug.Log($"[模组] 实体 {gameObject.name} 已添加识别类");
+            }
+        }
+
+        void OnDestroy()
+        {
+            // Only a component that Start or OnEnable registered is removed. _isAdded is never
+            // cleared, so later OnEnable calls do not register it again.
+            if (_isAdded)
+            {
+                // 从实体集合移除
+                补丁是否开启静态类.移除实体(this);
+                UnityEngine.Debug.Log($"[模组] 实体 {gameObject.name} 已移除识别类");
+            }
+        }
+
+        void OnDisable()
+        {
+            // 移除在 OnDestroy 中进行，此处留空
+        }
+
+        void OnEnable()
+        {
+            // 重新启用时重新添加（防止被意外移除）
+            if (!_isAdded && (UnityEngine.Object)base.gameObject != (UnityEngine.Object)null && base.gameObject.activeInHierarchy)
+            {
+                // 重新添加到实体集合
+                补丁是否开启静态类.添加实体(this);
+                _isAdded = true;
+            }
+        }
+    }
+}
