@@ -12,7 +12,7 @@ namespace EvreTo
         private void Awake()
         {
             Debug.Log("已加载EvreTo");
-            Harmony.CreateAndPatchAll(typeof(Loader).Assembly, "com.EvreTo.HarmonyLib");
+            new Harmony("com.EvreTo.HarmonyLib").PatchAll(typeof(Loader).Assembly);
             Logger.LogInfo($"模组 {typeof(Loader).Assembly.GetName().Name} 已加载！");
             StartCoroutine(call());
         }

@@ -1,6 +1,5 @@
 using UnityEngine;
 using EvreTo.角色类.补丁存储类;
-using EvreTo.补丁;
 
 namespace EvreTo.角色类.补丁存储类
 {

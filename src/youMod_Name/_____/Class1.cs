@@ -23,7 +23,7 @@ namespace youMod_Name.物品添加类
             get => ContentDatabase.Instance().AssetLoader;
         }
         //非流式资源字典
-        private static Dictionary<DatabaseID, Object> 非流式资源字典
+        internal static Dictionary<DatabaseID, Object> 非流式资源字典
         {
             get
             {
@@ -35,7 +35,7 @@ namespace youMod_Name.物品添加类
                 return dict;
             }
         }
-        private static Dictionary<DatabaseID, T> 获取字典<T>(string 字段名) where T : UnityEngine.Object
+        public static Dictionary<DatabaseID, T> 获取字典<T>(string 字段名) where T : UnityEngine.Object
         {
             // The as cast needs the field's exact generic type. A field holding
             // Dictionary<DatabaseID, Object> comes back null when requested as GameObject.
