@@ -1,0 +1,72 @@
+using System.Collections.Generic;
+using EvreTo.角色类.补丁存储类;
+using Landfall.TABS;
+using UnityEngine;
+using UnityEngine.Events;
+using Xunit;
+
+public class 伤害测试
+{
+    readonly List<int> 触发 = new List<int>();
+
+    /// <summary>A unit of 100 health spawned from a blueprint whose root carries 受伤事件 (80, 50).</summary>
+    Unit 生成(bool 带识别类, out 受伤事件 事件)
+    {
+        测试宿主.新场景();
+        var 模型 = StandInEngine.MakePrefab(new GameObject("阈值单位"));
+        事件 = 模型.AddComponent<受伤事件>();
+        事件.临界血量 = new[] { 80f, 50f };
+        事件.对应索引事件 = new[] { new UnityEvent(), new UnityEvent() };
+        事件.对应索引事件[0].AddListener(() => 触发.Add(0));
+        事件.对应索引事件[1].AddListener(() => 触发.Add(1));
+        if (带识别类) 模型.AddComponent<模组功能识别类>();
+        var 蓝图 = ScriptableObject.CreateInstance<UnitBlueprint>();
+        蓝图.UnitBase = 模型;
+        蓝图.health = 100f;
+        var 单位 = 蓝图.Spawn(Vector3.zero, Quaternion.identity, Team.Red, 1f);
+        事件 = 单位.GetComponent<受伤事件>();
+        StandInEngine.Tick();
+        return 单位.GetComponent<Unit>();
+    }
+
+    static void 打(Unit u, float 伤害) => ((Damagable)u.data.healthHandler).TakeDamage(伤害, Vector3.forward, null, DamageType.Default);
+
+    [Fact]
+    public void 阈值_停在阈值触发事件_无敌吸收_越过最后阈值后全额()
+    {
+        Unit u = 生成(true, out _);
+        打(u, 60f);
+        Assert.Equal(80f, u.data.health);
+        Assert.Equal(new[] { 0 }, 触发);
+        打(u, 10f);
+        Assert.Equal(80f, u.data.health);
+        StandInEngine.Tick(60);
+        打(u, 40f);
+        Assert.Equal(50f, u.data.health);
+        Assert.Equal(new[] { 0, 1 }, 触发);
+        StandInEngine.Tick(60);
+        打(u, 30f);
+        Assert.Equal(20f, u.data.health);
+    }
+
+    [Fact]
+    public void 无识别类时补丁放过每次伤害()
+    {
+        Unit u = 生成(false, out _);
+        打(u, 60f);
+        Assert.Equal(40f, u.data.health);
+        Assert.Empty(触发);
+    }
+
+    [Fact]
+    public void 重置事件系统后第一个阈值可再触发()
+    {
+        Unit u = 生成(true, out 受伤事件 事件);
+        打(u, 30f);
+        事件.重置事件系统();
+        u.data.health = 100f;
+        打(u, 30f);
+        Assert.Equal(80f, u.data.health);
+        Assert.Equal(new[] { 0, 0 }, 触发);
+    }
+}
