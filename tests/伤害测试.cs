@@ -13,20 +13,18 @@ public class 伤害测试
     Unit 生成(bool 带识别类, out 受伤事件 事件)
     {
         测试宿主.新场景();
-        var 模型 = StandInEngine.MakePrefab(new GameObject("阈值单位"));
-        事件 = 模型.AddComponent<受伤事件>();
-        事件.临界血量 = new[] { 80f, 50f };
-        事件.对应索引事件 = new[] { new UnityEvent(), new UnityEvent() };
-        事件.对应索引事件[0].AddListener(() => 触发.Add(0));
-        事件.对应索引事件[1].AddListener(() => 触发.Add(1));
-        if (带识别类) 模型.AddComponent<模组功能识别类>();
-        var 蓝图 = ScriptableObject.CreateInstance<UnitBlueprint>();
-        蓝图.UnitBase = 模型;
-        蓝图.health = 100f;
-        var 单位 = 蓝图.Spawn(Vector3.zero, Quaternion.identity, Team.Red, 1f);
+        Unit 单位 = 测试宿主.生成单位(Team.Red, Vector3.zero, 100f, 模型 =>
+        {
+            var 预制 = 模型.AddComponent<受伤事件>();
+            预制.临界血量 = new[] { 80f, 50f };
+            预制.对应索引事件 = new[] { new UnityEvent(), new UnityEvent() };
+            预制.对应索引事件[0].AddListener(() => 触发.Add(0));
+            预制.对应索引事件[1].AddListener(() => 触发.Add(1));
+            if (带识别类) 模型.AddComponent<模组功能识别类>();
+        });
         事件 = 单位.GetComponent<受伤事件>();
         StandInEngine.Tick();
-        return 单位.GetComponent<Unit>();
+        return 单位;
     }
 
     static void 打(Unit u, float 伤害) => ((Damagable)u.data.healthHandler).TakeDamage(伤害, Vector3.forward, null, DamageType.Default);

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using EvreTo.角色类.青铜石像23;
+using Landfall.TABS;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -40,6 +41,36 @@ static class 测试宿主
         try { action(); }
         finally { Console.SetOut(old); }
         return w.ToString();
+    }
+
+    /// <summary>A live unit of that team, spawned from a blueprint whose unit base is a plain prefab
+    /// (made ready by 配置, as a prefab would carry its parts).</summary>
+    public static Unit 生成单位(Team 队伍, Vector3 位置, float 血量 = 100f, Action<GameObject> 配置 = null)
+    {
+        var 模型 = StandInEngine.MakePrefab(new GameObject("测试单位"));
+        配置?.Invoke(模型);
+        var 蓝图 = ScriptableObject.CreateInstance<UnitBlueprint>();
+        蓝图.UnitBase = 模型;
+        蓝图.health = 血量;
+        return 蓝图.Spawn(位置, Quaternion.identity, 队伍, 1f).GetComponent<Unit>();
+    }
+
+    /// <summary>Ground on layer 9 whose top is at y = 0.</summary>
+    public static GameObject 地面()
+    {
+        var g = new GameObject("地面") { layer = 9 };
+        g.transform.position = new Vector3(0, -0.5f, 0);
+        g.AddComponent<BoxCollider>().size = new Vector3(100, 1, 100);
+        return g;
+    }
+
+    /// <summary>A child of parent with a component.</summary>
+    public static T 挂<T>(Component parent, Vector3 局部位置 = default) where T : Component
+    {
+        var go = new GameObject(typeof(T).Name);
+        go.transform.SetParent(parent.transform, false);
+        go.transform.localPosition = 局部位置;
+        return go.AddComponent<T>();
     }
 
     /// <summary>A fresh scene: what earlier tests left is destroyed; kept objects stay.</summary>
