@@ -239,8 +239,8 @@ namespace EvreTo.角色类.青铜石像sdajf
 
             Vector3 上升目标位置 = 目标位置 + Vector3.up * 上升高度;
 
-            yield return StartCoroutine(移动旋转缩放协程(环, 上升目标位置,
-                旋转参考.rotation, 世界起始位置, 世界起始旋转, 世界起始缩放));
+            yield return 移动旋转缩放协程(环, 上升目标位置,
+                旋转参考.rotation, 世界起始位置, 世界起始旋转, 世界起始缩放);
 
             Vector3 坠落目标点 = 目标位置;
             bool 检测到地面 = false;
@@ -267,7 +267,7 @@ namespace EvreTo.角色类.青铜石像sdajf
                 Debug.Log("未检测到地面，使用目标位置: " + 坠落目标点);
             }
 
-            yield return StartCoroutine(坠落协程(环, 坠落目标点));
+            yield return 坠落协程(环, 坠落目标点);
 
             if (特效预制体 != null)
             {
@@ -278,10 +278,10 @@ namespace EvreTo.角色类.青铜石像sdajf
             if (恢复位置)
             {
                 // 平滑恢复到原位
-                yield return StartCoroutine(恢复环状态平滑(环));
+                yield return 恢复环状态平滑(环);
             }else
             {
-                yield return StartCoroutine(零缩放携程(环));
+                yield return 零缩放携程(环);
             }
 
 

@@ -213,14 +213,15 @@ namespace UnityEngine
 
     public sealed class Coroutine : YieldInstruction
     {
-        readonly IEnumerator 例程;
+        /// <summary>A yielded IEnumerator runs inside this coroutine, and stops with it.</summary>
+        readonly Stack<IEnumerator> 例程 = new Stack<IEnumerator>();
         readonly MonoBehaviour 所有者;
         internal bool 结束;
         object 等待;
         float 等待到;
         int 等待帧;
 
-        internal Coroutine(IEnumerator routine, MonoBehaviour owner) { 例程 = routine; 所有者 = owner; }
+        internal Coroutine(IEnumerator routine, MonoBehaviour owner) { 例程.Push(routine); 所有者 = owner; }
 
         internal bool 可继续()
         {
@@ -237,10 +238,17 @@ namespace UnityEngine
         internal void 推进()
         {
             bool 有下一步;
-            try { 有下一步 = 例程.MoveNext(); }
-            catch (Exception e) { Debug.LogException(e); 有下一步 = false; }
+            while (true)
+            {
+                try { 有下一步 = 例程.Peek().MoveNext(); }
+                catch (Exception e) { Debug.LogException(e); 例程.Clear(); 有下一步 = false; }
+                if (结束) break;
+                if (!有下一步) { if (例程.Count > 1) { 例程.Pop(); continue; } break; }
+                if (!(例程.Peek().Current is IEnumerator 内层)) break;
+                例程.Push(内层);
+            }
             if (!有下一步 || 结束) { 结束 = true; 所有者.协程.Remove(this); return; }
-            等待 = 例程.Current;
+            等待 = 例程.Peek().Current;
             等待帧 = Time.frameCount;
             if (等待 is WaitForSeconds s) 等待到 = Time.time + s.秒;
             if (等待 is WaitForSecondsRealtime r) 等待到 = Time.unscaledTime + r.秒;
