@@ -29,9 +29,9 @@ public class 生成物测试
         Rigidbody 刚体 = 部件.GetComponent<Rigidbody>();
         Assert.False(刚体.isKinematic);
         Assert.InRange(刚体.velocity.magnitude, 2f, 12f);
-        Transform 碰撞体 = Assert.Single(Enumerable.Range(0, 部件.transform.childCount).Select(部件.transform.GetChild));
-        Assert.NotNull(碰撞体.GetComponent<BoxCollider>());
-        Assert.Equal(Vector3.one, 碰撞体.lossyScale);
+        BoxCollider 碰撞体 = Assert.Single(部件.GetComponentsInChildren<BoxCollider>());
+        Assert.Equal("碰撞体", 碰撞体.name);
+        Assert.Equal(Vector3.one, 碰撞体.transform.lossyScale);
     }
 
     [Fact]

@@ -31,12 +31,9 @@ namespace BepInEx.Logging
 {
     public class ManualLogSource
     {
-        public string SourceName { get; }
-        public ManualLogSource(string sourceName) { SourceName = sourceName; }
-        void 写(string level, object data) => Console.WriteLine($"[{level,-7}:{SourceName,10}] {data}");
-        public void LogInfo(object data) => 写("Info", data);
-        public void LogWarning(object data) => 写("Warning", data);
-        public void LogError(object data) => 写("Error", data);
+        readonly string 来源;
+        public ManualLogSource(string sourceName) { 来源 = sourceName; }
+        public void LogInfo(object data) => Console.WriteLine($"[Info   :{来源,10}] {data}");
     }
 }
 

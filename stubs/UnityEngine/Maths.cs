@@ -21,9 +21,7 @@ namespace UnityEngine
         public static Vector3 up => new Vector3(0, 1, 0);
         public static Vector3 down => new Vector3(0, -1, 0);
         public static Vector3 forward => new Vector3(0, 0, 1);
-        public static Vector3 back => new Vector3(0, 0, -1);
         public static Vector3 right => new Vector3(1, 0, 0);
-        public static Vector3 left => new Vector3(-1, 0, 0);
         public float sqrMagnitude => x * x + y * y + z * z;
         public float magnitude => (float)Math.Sqrt(sqrMagnitude);
         public Vector3 normalized { get { float m = magnitude; return m > 1e-5f ? this / m : zero; } }
@@ -241,8 +239,7 @@ namespace UnityEngine
     /// <summary>Seeded once, so runs repeat.</summary>
     public static class Random
     {
-        static System.Random 源 = new System.Random(12345);
-        public static void InitState(int seed) => 源 = new System.Random(seed);
+        static readonly System.Random 源 = new System.Random(12345);
         public static float value => (float)源.NextDouble();
         public static float Range(float min, float max) => min + (max - min) * value;
         public static int Range(int min, int max) => max <= min ? min : 源.Next(min, max);

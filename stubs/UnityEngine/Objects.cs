@@ -32,8 +32,6 @@ namespace UnityEngine
         public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)克隆.复制(original, null, null, parent);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object =>
             (T)克隆.复制(original, position, rotation, null);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) =>
-            克隆.复制(original, position, rotation, null);
 
         /// <summary>Destroys now, or after t seconds of game time.</summary>
         public static void Destroy(Object obj, float t = 0f)
@@ -71,7 +69,6 @@ namespace UnityEngine
         internal bool 是资源;
         bool 自身激活 = true;
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name)
         {
             this.name = name;
@@ -144,7 +141,6 @@ namespace UnityEngine
         public Transform transform => 所属?.transform;
         public override string name { get => 所属?.name; set { if (所属 != null) 所属.name = value; } }
         public T GetComponent<T>() => 所属.GetComponent<T>();
-        public Component GetComponent(Type type) => 所属.GetComponent(type);
         public T[] GetComponents<T>() => 所属.GetComponents<T>();
         public bool TryGetComponent<T>(out T component) => 所属.TryGetComponent(out component);
         public T GetComponentInChildren<T>(bool includeInactive = false) => 所属.GetComponentInChildren<T>(includeInactive);

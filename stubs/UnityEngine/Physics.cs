@@ -21,7 +21,6 @@ namespace UnityEngine
     public struct Bounds
     {
         public Vector3 min, max;
-        public Vector3 center => (min + max) * 0.5f;
         public bool Intersects(Bounds b) =>
             min.x <= b.max.x && max.x >= b.min.x && min.y <= b.max.y && max.y >= b.min.y && min.z <= b.max.z && max.z >= b.min.z;
         public Vector3 ClosestPoint(Vector3 p) =>
@@ -41,7 +40,6 @@ namespace UnityEngine
         public float distance { get; internal set; }
         public Collider collider { get; internal set; }
         public Rigidbody rigidbody => collider?.attachedRigidbody;
-        public Transform transform => collider?.transform;
     }
 
     public class Collider : Component
@@ -80,7 +78,7 @@ namespace UnityEngine
         public bool isKinematic;
         public Vector3 velocity, angularVelocity;
         public CollisionDetectionMode collisionDetectionMode;
-        public Vector3 position { get => transform.position; set => transform.position = value; }
+        public Vector3 position => transform.position;
 
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
         {

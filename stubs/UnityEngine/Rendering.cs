@@ -96,7 +96,6 @@ namespace UnityEngine
             set { 关键字.Clear(); foreach (string k in value ?? new string[0]) 关键字.Add(k); }
         }
         public void EnableKeyword(string keyword) => 关键字.Add(keyword);
-        public bool IsKeywordEnabled(string keyword) => 关键字.Contains(keyword);
     }
 
     public class Renderer : Component
@@ -126,7 +125,6 @@ namespace UnityEngine
     public class LineRenderer : Renderer
     {
         Vector3[] 点 = new Vector3[2];
-        public int positionCount { get => 点.Length; set => Array.Resize(ref 点, value); }
         public void SetPosition(int index, Vector3 position) => 点[index] = position;
         public Vector3 GetPosition(int index) => 点[index];
     }
@@ -158,12 +156,12 @@ namespace UnityEngine
         string 状态;
         float 时间;
         (string 名, float 时间)? 待播放;
-        readonly HashSet<string> 触发器 = new HashSet<string>();
 
         /// <summary>Takes effect at the next Update, as in Unity; without a time, the state playing goes on.</summary>
         public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity) =>
             待播放 = (stateName, normalizedTime);
-        public void SetTrigger(string name) => 触发器.Add(name);
+        /// <summary>No state machine, so a trigger leads nowhere.</summary>
+        public void SetTrigger(string name) { }
         public bool IsInTransition(int layerIndex) => false;
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo { 名 = 状态, normalizedTime = 时间 };
 

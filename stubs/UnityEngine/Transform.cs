@@ -24,8 +24,6 @@ namespace UnityEngine
 
         public Transform parent { get => 父; set => SetParent(value); }
         public Transform root => 父 == null ? this : 父.root;
-        public int childCount => 子物体.Count;
-        public Transform GetChild(int index) => 子物体[index];
 
         public Vector3 position
         {
