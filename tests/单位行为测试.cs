@@ -133,6 +133,8 @@ public class 动画事件测试
         StandInEngine.Tick();
         Assert.True(动画机.GetCurrentAnimatorStateInfo(0).IsName("Idle"));
         Assert.Equal(new[] { "开始", "完成", "开始", "中断" }, 事件);
+        控制.PlayAnimationFromBeginning("踏地");
+        Assert.Equal(new[] { "开始", "完成", "开始", "中断", "开始" }, 事件);
     }
 
     [Fact]

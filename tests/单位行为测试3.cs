@@ -32,6 +32,10 @@ public class 骨骼与动作测试
         Assert.InRange(Vector3.Distance(骨骼[0].position, new Vector3(5, 4, 0)), 0f, 0.5001f);
         StandInEngine.Tick(300);
         for (int i = 0; i < 3; i++) Assert.InRange(Vector3.Distance(骨骼[i].position, new Vector3(5, 4 - i, 0)), 0f, 0.01f);
+        披风.启用拉伸限制 = false;
+        根.position = new Vector3(10, 5, 0);
+        StandInEngine.Tick();
+        Assert.InRange(Vector3.Distance(骨骼[0].position, new Vector3(10, 4, 0)), 4.05f, 4.15f);
     }
 
     [Fact]

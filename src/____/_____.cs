@@ -138,6 +138,7 @@ namespace EvreTo.角色类.动画相关
                 {
                     StopCoroutine(animationCompleteCoroutine);
                     OnAnimationInterrupted?.Invoke();
+                    animationCompleteCoroutine = null;
                 }
                 
                 Debug.Log("动画播放器: 动画已停止", this);

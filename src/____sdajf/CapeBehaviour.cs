@@ -5,7 +5,7 @@ namespace EvreTo.角色类.青铜石像sdajf
 {
     /// <summary>
     /// Cape chain: each bone is pulled toward its rest offset from the previous bone (the first
-    /// bone uses the root), the stretch is capped, and the bone turns to face the previous one.
+    /// bone uses the root), the stretch is capped while 启用拉伸限制 is on, and the bone turns to face the previous one.
     /// </summary>
     public class 披风脚本asd : MonoBehaviour
     {
@@ -133,13 +133,13 @@ namespace EvreTo.角色类.青铜石像sdajf
         }
         private Vector3 计算最大拉伸距离(Vector3 目标位置, Vector3 当前位置)
         {
-            // Eases toward the target, then clamps the result. With a maximum of 0.5, an eased
-            // point 0.8 from the target is pulled back to 0.5 along the same line.
+            // Eases toward the target, then, with 启用拉伸限制 on, clamps the result. With a maximum
+            // of 0.5, an eased point 0.8 from the target is pulled back to 0.5 along the same line.
             Vector3 望眼位置 = Vector3.Lerp(当前位置, 目标位置, Time.deltaTime * 移动速度);
             Vector3 偏移向量 = 望眼位置 - 目标位置;
             float 实际距离 = 偏移向量.magnitude;
 
-            if (实际距离 > 最大拉伸距离)
+            if (启用拉伸限制 && 实际距离 > 最大拉伸距离)
             {
                 return 目标位置 + (偏移向量 / 实际距离) * 最大拉伸距离;
             }
