@@ -5,7 +5,8 @@ namespace EvreTo.角色类.青铜石像sdajf
 {
     /// <summary>
     /// Cape chain: each bone is pulled toward its rest offset from the previous bone (the first
-    /// bone uses the root), the stretch is capped while 启用拉伸限制 is on, and the bone turns to face the previous one.
+    /// bone uses the root), the stretch is capped while 启用拉伸限制 is on, and the bone turns to
+    /// face the previous one.
     /// </summary>
     public class 披风脚本asd : MonoBehaviour
     {
