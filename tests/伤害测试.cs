@@ -66,5 +66,23 @@ public class 伤害测试
         打(u, 30f);
         Assert.Equal(80f, u.data.health);
         Assert.Equal(new[] { 0, 0 }, 触发);
+        事件.重置事件系统();
+        u.data.health = 60f;
+        打(u, 20f);
+        Assert.Equal(50f, u.data.health);
+        Assert.Equal(new[] { 0, 0, 1 }, 触发);
+    }
+
+    [Fact]
+    public void 识别类停用时被清出_再启用后补丁重新开启()
+    {
+        Unit u = 生成(true, out _);
+        u.gameObject.SetActive(false);
+        Unit 另一个 = 测试宿主.生成单位(Team.Blue, Vector3.zero, 100f, 模型 => 模型.AddComponent<模组功能识别类>());
+        Object.Destroy(另一个.gameObject);
+        Assert.False(补丁是否开启静态类.开启补丁);
+        u.gameObject.SetActive(true);
+        打(u, 60f);
+        Assert.Equal(80f, u.data.health);
     }
 }

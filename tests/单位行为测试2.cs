@@ -59,12 +59,20 @@ public class 生成物测试
             Assert.False(f.GetComponent<Rigidbody>().useGravity);
         });
         StandInEngine.Tick(25);
-        Assert.All(第一波, f => Assert.True(f.GetComponent<Rigidbody>().useGravity));
-        Assert.True(第一波.Select(f => f.transform.localScale.x).Distinct().Count() > 1);
-        StandInEngine.Tick(25);
         Assert.False(第一波[0]);
-        Assert.True(第一波[1] && 第一波[2]);
-        Assert.Equal(8, Object.FindObjectsOfType<火球控制器>().Length);
+        Assert.Equal(5, Object.FindObjectsOfType<火球控制器>().Length);
+        Assert.All(第一波.Skip(1), f => Assert.True(f.GetComponent<Rigidbody>().useGravity));
+        Assert.True(第一波.Skip(1).Select(f => f.transform.localScale.x).Distinct().Count() > 1);
+        StandInEngine.Tick(25);
+        Assert.Equal(5, Object.FindObjectsOfType<火球控制器>().Length);
+
+        凝聚.最大火球数量 = 0;
+        凝聚.最小随机缩放倍率 = 凝聚.最大随机缩放倍率 = 1.5f;
+        var 已有 = Object.FindObjectsOfType<火球控制器>();
+        StandInEngine.Tick(25);
+        var 大火球 = Object.FindObjectsOfType<火球控制器>().Except(已有).ToList();
+        StandInEngine.Tick(50);
+        Assert.All(大火球, f => Assert.Equal(1.5f, f.transform.localScale.x));
     }
 
     [Fact]

@@ -55,16 +55,16 @@ namespace EvreTo.角色类.青铜石像23
             if (!已初始化) return;
 
             // ---------- 1. 平滑缩放 ----------
-            if (transform.localScale.x < 1.0f)
+            if (transform.localScale.x < 初始缩放保存.x)
             { 
                 float 缩放增加量 = 缩放速度 * Time.deltaTime;
-                // Clamping to the saved X means a target below 1 is reached exactly. Example:
-                // target 0.5 at 0.04 per frame takes about 13 frames.
+                // Clamping to the saved X means the target is reached exactly. Example: target 0.5
+                // at 0.04 per frame takes about 13 frames.
                 float 新缩放 = Mathf.Min(transform.localScale.x + 缩放增加量, 初始缩放保存.x);
                 transform.localScale = new Vector3(新缩放, 新缩放, 新缩放);  
 
-                // 达到目标大小（1.0）时调用回调
-                if (新缩放 >= 1.0f && 缩放完成回调 != null)
+                // 达到目标大小（保存的缩放）时调用回调
+                if (新缩放 >= 初始缩放保存.x && 缩放完成回调 != null)
                 {
                     缩放完成回调();
                 }

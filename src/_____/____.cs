@@ -98,11 +98,17 @@ namespace EvreTo.角色类.补丁存储类
 
         public override float 计算伤害(float 原始伤害, Unit 攻击单位, HealthHandler 单位健康系统)
         {
-            // Until Start completes, and during invulnerability, every hit is cancelled.
-            if (!已初始化 || 是否无敌)
+            // Until Start completes, or when its configuration is invalid, damage passes through
+            // unchanged. During invulnerability every hit is cancelled.
+            if (!已初始化) return 原始伤害;
+            if (是否无敌)
             {
                 return 0;
             }
+
+            // Thresholds that health already sits at or below (reached by another path) are
+            // passed over without firing, so the next one below health is checked.
+            while (当前事件索引 < 临界血量.Length && 单位数据.health <= 临界血量[当前事件索引]) 当前事件索引++;
 
             // After the last threshold, damage passes through unchanged.
             if (当前事件索引 >= 临界血量.Length)

@@ -25,8 +25,8 @@ namespace EvreTo.角色类.补丁存储类
 
         void OnDestroy()
         {
-            // Only a component that Start or OnEnable registered is removed. _isAdded is never
-            // cleared, so later OnEnable calls do not register it again.
+            // Only a component that Start or OnEnable registered is removed. Every OnEnable while
+            // active registers again, since the list may have purged it while it was inactive.
             if (_isAdded)
             {
                 // 从实体集合移除
@@ -43,7 +43,7 @@ namespace EvreTo.角色类.补丁存储类
         void OnEnable()
         {
             // 重新启用时重新添加（防止被意外移除）
-            if (!_isAdded && (UnityEngine.Object)base.gameObject != (UnityEngine.Object)null && base.gameObject.activeInHierarchy)
+            if ((UnityEngine.Object)base.gameObject != (UnityEngine.Object)null && base.gameObject.activeInHierarchy)
             {
                 // 重新添加到实体集合
                 补丁是否开启静态类.添加实体(this);
