@@ -86,6 +86,7 @@ public class 骨骼与动作测试
 
         砸击.释放天环();
         StandInEngine.Tick(30);
+        Assert.InRange(天环.localScale.x, 1.5f, 3f);
         砸击.释放天环();
         Assert.InRange(Vector3.Distance(天环.position, new Vector3(0, 3, 0)), 0f, 0.05f);
         Assert.InRange(天环.localScale.x, 1f, 1.01f);
@@ -143,17 +144,20 @@ public class 骨骼与动作测试
     {
         新场景();
         Unit 自己 = 生成单位(Team.Red, Vector3.zero);
-        生成单位(Team.Blue, new Vector3(10, 0, 0));
+        Unit 敌人 = 生成单位(Team.Blue, new Vector3(10, 0, 0));
         Transform 颈 = 物体("颈", new Vector3(0, 2, 0), 自己.transform), 头 = 物体("头", new Vector3(0, 0.5f, 0), 颈);
+        Quaternion 颈静止 = 颈.localRotation = Quaternion.Euler(0, 0, 30);
         var 面向 = 颈.gameObject.AddComponent<面向敌方骨骼系统>();
         面向.颈部骨骼 = 颈;
         面向.头部骨骼 = 头;
         面向.头部方向定位器 = 物体("定位", Vector3.zero, 头);
         StandInEngine.Tick(200);
         Assert.True(颈.forward.x > 0.3f);
-        Assert.InRange(Quaternion.Angle(Quaternion.identity, 颈.localRotation), 1f, 30.5f);
+        Quaternion 目标 = Quaternion.LookRotation(敌人.data.mainRig.position - 面向.头部方向定位器.position);
+        Assert.Equal(30f, Quaternion.Angle(颈静止, 颈.localRotation), 0);
+        Assert.Equal(Quaternion.Angle(颈静止, 目标) - 30f, Quaternion.Angle(颈.rotation, 目标), 0);
         面向.停止面向目标();
-        Assert.Equal(0f, Quaternion.Angle(Quaternion.identity, 颈.localRotation));
+        Assert.Equal(0f, Quaternion.Angle(颈静止, 颈.localRotation));
         Assert.Equal(0f, Quaternion.Angle(Quaternion.identity, 头.localRotation));
     }
 }
@@ -203,6 +207,7 @@ public class 事件与武器测试
             var g = new GameObject("GripPoint").transform;
             g.SetParent(w.transform, false);
             g.localPosition = new Vector3(0, -0.5f, 0);
+            g.localRotation = Quaternion.Euler(0, 0, 90);
         }
         return w;
     }
@@ -219,8 +224,10 @@ public class 事件与武器测试
         Transform 右 = 单位.WeaponHandler.rightWeapon.transform, 左 = 单位.WeaponHandler.leftWeapon.transform;
         单位.data.rightHand.position += new Vector3(0, 0, 1);
         单位.data.leftHand.position += new Vector3(0, 0, 1);
+        单位.data.rightHand.rotation = Quaternion.Euler(0, 90, 0);
         StandInEngine.Tick(2);
-        Assert.Equal(单位.data.rightHand.position, 右.Find("GripPoint").position);
+        Assert.InRange(Vector3.Distance(单位.data.rightHand.position, 右.Find("GripPoint").position), 0f, 0.001f);
+        Assert.InRange(Quaternion.Angle(单位.data.rightHand.rotation, 右.Find("GripPoint").rotation), 0f, 0.1f);
         Assert.Equal(单位.data.leftHand.position, 左.position);
         左.GetComponent<Holdable>().held = true;
         单位.data.leftHand.position += new Vector3(0, 0, 1);

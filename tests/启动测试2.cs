@@ -61,6 +61,7 @@ public class 声音语言场景测试
     {
         测试宿主.新场景();
         Assert.Empty(石像());
+        Object.Destroy(new GameObject("另一个").AddComponent<EvreTo.角色类.青铜石像23.场景管理器添加隐藏物体>());
         SceneManager.LoadScene("05_AsiaTemple_VC");
         Assert.Equal(Vector3.zero, Assert.Single(石像()).transform.position);
         SceneManager.LoadScene("其他场景");

@@ -132,6 +132,7 @@ namespace EvreTo.角色类.动画相关
                 
                 // 强制播放默认动画
                 animator.Play(defaultAnimationName, -1, 0f);
+                currentAnimationName = defaultAnimationName;
                 
                 // 停止动画完成检测协程
                 if (animationCompleteCoroutine != null)
@@ -177,8 +178,8 @@ namespace EvreTo.角色类.动画相关
         /// </summary>
         public void SetAnimationTime(float normalizedTime)
         {
-            // This needs a prior play through PlayAnimationFromBeginning, because that is what
-            // sets currentAnimationName.
+            // This needs a prior play through PlayAnimationFromBeginning or a StopAnimation,
+            // because those set currentAnimationName.
             if (animator != null && !string.IsNullOrEmpty(currentAnimationName))
             {
                 // 限制在0-1范围内

@@ -7,10 +7,16 @@ namespace EvreTo.角色类.青铜石像23
 {
     public class 场景管理器添加隐藏物体 : MonoBehaviour
     {
-        public 场景管理器添加隐藏物体 ()
+        // Subscribed while the component lives, so a destroyed one no longer spawns the prefab.
+        void Awake()
 		{
 			SceneManager.sceneLoaded += SceneLoaded;
 			return;
+		}
+
+        void OnDestroy()
+		{
+			SceneManager.sceneLoaded -= SceneLoaded;
 		}
 
         /// <summary>

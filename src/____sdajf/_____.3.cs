@@ -118,10 +118,10 @@ namespace EvreTo.角色类.青铜石像sdajf
             if (运行中的协程.ContainsKey(环) && 运行中的协程[环] != null)
             {
                 StopCoroutine(运行中的协程[环]);
-                // Snapping back before restarting makes the new run begin from the cached pose
-                // rather than from mid-flight.
-                恢复环状态立即(环);
             }
+            // Snapping back before every run makes it begin from the cached pose rather than from
+            // mid-flight or from the zero scale an earlier run shrank it to.
+            恢复环状态立即(环);
 
             Coroutine 协程 = StartCoroutine(环技能携程(环, 旋转参考));
             运行中的协程[环] = 协程;

@@ -115,6 +115,22 @@ namespace EvreTo.角色类.青铜石像sdajf
             // Nothing moves if this object is in neither weapon slot or the matching hand is null.
             if (targetHand == null) return;
 
+            // 计算旋转（先转好，握持点的位置偏移才按新朝向计算）
+            if (gripPoint != null)
+            {
+                // 计算握持点相对于武器的旋转
+                Quaternion gripRotation = gripPoint.rotation;
+                Quaternion weaponRotation = transform.rotation;
+
+                Quaternion gripOffsetRotation = Quaternion.Inverse(weaponRotation) * gripRotation;
+                transform.rotation = targetHand.rotation * Quaternion.Inverse(gripOffsetRotation);
+            }
+            else
+            {
+                // 直接跟随手部旋转
+                transform.rotation = targetHand.rotation;
+            }
+
             // 计算武器位置
             Vector3 targetPosition;
             if (gripPoint != null)
@@ -131,22 +147,6 @@ namespace EvreTo.角色类.青铜石像sdajf
 
             // 设置位置
             transform.position = targetPosition;
-
-            // 计算旋转
-            if (gripPoint != null)
-            {
-                // 计算握持点相对于武器的旋转
-                Quaternion gripRotation = gripPoint.rotation;
-                Quaternion weaponRotation = transform.rotation;
-
-                Quaternion gripOffsetRotation = gripRotation * Quaternion.Inverse(weaponRotation);
-                transform.rotation = targetHand.rotation * gripOffsetRotation;
-            }
-            else
-            {
-                // 直接跟随手部旋转
-                transform.rotation = targetHand.rotation;
-            }
         }
 
         /// <summary>

@@ -156,7 +156,7 @@ namespace EvreTo.角色类.青铜石像sdajf
                 // 缩小到最大角度
                 float 缩放 = 最大角度 / 偏移角度;
                 Quaternion 缩小偏移 = Quaternion.Slerp(Quaternion.identity, 偏移局部, 缩放);
-                Quaternion 限制后局部 = 缩小偏移 * 初始局部旋转;
+                Quaternion 限制后局部 = 初始局部旋转 * 缩小偏移;
                 return 父级骨骼.rotation * 限制后局部;
             }
             else

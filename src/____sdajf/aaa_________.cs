@@ -64,11 +64,12 @@ namespace EvreTo.角色类.青铜石像sdajf
             // does not affect it.
             yield return new WaitForSeconds(延迟时间);
 
+            // The handle is cleared so that a later stop does not act on a finished coroutine. It
+            // is cleared before the event, so a listener that starts a new run keeps its handle.
+            当前延迟协程 = null;
+
             // 执行事件
             延迟执行的事件?.Invoke();
-
-            // The handle is cleared so that a later stop does not act on a finished coroutine.
-            当前延迟协程 = null;
         }
 
         // 延迟执行协程（自定义时间版本）
@@ -76,10 +77,10 @@ namespace EvreTo.角色类.青铜石像sdajf
         {
             yield return new WaitForSeconds(自定义延迟时间);
 
+            当前延迟协程 = null;
+
             // 执行事件
             延迟执行的事件?.Invoke();
-
-            当前延迟协程 = null;
         }
         #endregion
 
