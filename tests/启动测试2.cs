@@ -46,11 +46,11 @@ public class 声音语言场景测试
     public void 语言添加_格式错误或重复添加时不添加()
     {
         测试宿主.确保已加载();
-        Assert.Contains("需要8种语言，但只提供了7种", 测试宿主.捕获(() => 多国语言部分333.语言添加("TEST_七段", "a#b#c#d#e#f#g")));
-        Assert.Contains("翻译内容为空", 测试宿主.捕获(() => 多国语言部分333.语言添加("TEST_空段", "a#b# #d#e#f#g#h")));
+        Assert.Contains("需要8种语言，但只提供了7种", 测试宿主.捕获(() => 多国语言部分.语言添加("TEST_七段", "a#b#c#d#e#f#g")));
+        Assert.Contains("翻译内容为空", 测试宿主.捕获(() => 多国语言部分.语言添加("TEST_空段", "a#b# #d#e#f#g#h")));
         Assert.Equal("TEST_七段", Localizer.GetText("TEST_七段", Localizer.Language.English));
         Assert.Equal("TEST_空段", Localizer.GetText("TEST_空段", Localizer.Language.English));
-        Assert.Contains("未添加任何新翻译", 测试宿主.捕获(多国语言部分333.添加语言));
+        Assert.Contains("未添加任何新翻译", 测试宿主.捕获(多国语言部分.添加语言));
         Assert.Equal("Bronze Dragon Golem", Localizer.GetText("UNIT_GUTONGLONGKUILUI", Localizer.Language.English));
     }
 

@@ -30,7 +30,7 @@ namespace EvreTo
             GameObject 老星辰生日_IXRORA = new GameObject("老星辰生日_IXRORA");
             DontDestroyOnLoad(老星辰生日_IXRORA);
             老星辰生日_IXRORA.AddComponent<角色类.青铜石像23.场景管理器添加隐藏物体>();
-            物品添加类.多国语言部分333.添加语言();
+            物品添加类.多国语言部分.添加语言();
         }
     }
 }

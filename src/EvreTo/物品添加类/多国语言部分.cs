@@ -8,7 +8,7 @@ namespace EvreTo.物品添加类
     /// <summary>
     /// Adds the unit name UNIT_GUTONGLONGKUILUI to the game's Localizer tables.
     /// </summary>
-    internal static class 多国语言部分333
+    internal static class 多国语言部分
     {
         public static void 添加语言()
         {
