@@ -26,10 +26,10 @@ public class 声音语言场景测试
         SoundBank 原主音效 = 播放器.soundBank;
         int 原数量 = 原主音效.Categories.Length;
         播放器.gameObject.SetActive(false);
-        Assert.Contains("无法获取SoundPlayer服务", 测试宿主.捕获(UManager.vsb));
+        Assert.Contains("无法获取SoundPlayer服务", 测试宿主.捕获(UManager.合并音效库));
         播放器.gameObject.SetActive(true);
         播放器.soundBank = null;
-        Assert.Contains("SoundPlayer中的soundBank为空", 测试宿主.捕获(UManager.vsb));
+        Assert.Contains("SoundPlayer中的soundBank为空", 测试宿主.捕获(UManager.合并音效库));
         播放器.soundBank = 原主音效;
         Assert.Equal(原数量, 原主音效.Categories.Length);
     }

@@ -24,9 +24,9 @@ namespace EvreTo
             yield return new WaitUntil(() => FindObjectOfType<ServiceLocator>() != null);
             yield return new WaitUntil(() => ServiceLocator.GetService<ISaveLoaderService>() != null);
             yield return new WaitForSecondsRealtime(0.3f);
-            // vsb needs both the SoundPlayer service and modsb from Init, which is why it runs
+            // 合并音效库 needs both the SoundPlayer service and modsb from Init, which is why it runs
             // only after the waits.
-            UManager.vsb();
+            UManager.合并音效库();
             GameObject 老星辰生日_IXRORA = new GameObject("老星辰生日_IXRORA");
             DontDestroyOnLoad(老星辰生日_IXRORA);
             老星辰生日_IXRORA.AddComponent<角色类.青铜石像23.场景管理器添加隐藏物体>();

@@ -22,7 +22,7 @@ namespace EvreTo
         /// Appends the categories of every SoundBank in the bundle to the game's main bank. It
         /// needs Init to have set modsb first. Each call appends again, with no duplicate check.
         /// </summary>
-        public static void vsb()
+        public static void 合并音效库()
         {
             // 1. 获取 SoundPlayer 服务
             var soundPlayer = ServiceLocator.GetService<SoundPlayer>();
