@@ -134,7 +134,7 @@ namespace EvreTo.角色类.补丁存储类
 
                 // Health is clamped to the threshold and the overshoot is discarded.
                 单位数据.health = 临界血量值;
-                StartCoroutine(无敌时间携程());
+                StartCoroutine(无敌时间协程());
                 // The index advances even when the event slot is null, so each threshold fires at
                 // most once until 重置事件系统.
                 当前事件索引++;
@@ -144,7 +144,7 @@ namespace EvreTo.角色类.补丁存储类
             return 原始伤害;
         }
 
-        private IEnumerator 无敌时间携程()
+        private IEnumerator 无敌时间协程()
         {
             是否无敌 = true;
             Debug.Log($"[受伤事件] 进入无敌状态，持续 {无敌时间} 秒");

@@ -123,7 +123,7 @@ namespace EvreTo.角色类.青铜石像sdajf
             // mid-flight or from the zero scale an earlier run shrank it to.
             恢复环状态立即(环);
 
-            Coroutine 协程 = StartCoroutine(环技能携程(环, 旋转参考));
+            Coroutine 协程 = StartCoroutine(环技能协程(环, 旋转参考));
             运行中的协程[环] = 协程;
         }
 
@@ -187,7 +187,7 @@ namespace EvreTo.角色类.青铜石像sdajf
             环.localScale = 状态.局部缩放;
         }
         
-        IEnumerator 零缩放携程(Transform 环)
+        IEnumerator 零缩放协程(Transform 环)
         {
             // 保存当前局部变换作为起始点
             Vector3 起始缩放 = 环.localScale;
@@ -216,7 +216,7 @@ namespace EvreTo.角色类.青铜石像sdajf
             环.localScale = 目标缩放;
         }
 
-        IEnumerator 环技能携程(Transform 环, Transform 旋转参考)
+        IEnumerator 环技能协程(Transform 环, Transform 旋转参考)
         {
             // The ring must already have been cached in Start.
             环状态缓存 缓存状态 = 环状态字典[环];
@@ -281,7 +281,7 @@ namespace EvreTo.角色类.青铜石像sdajf
                 yield return 恢复环状态平滑(环);
             }else
             {
-                yield return 零缩放携程(环);
+                yield return 零缩放协程(环);
             }
 
 
