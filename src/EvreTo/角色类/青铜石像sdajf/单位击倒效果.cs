@@ -84,14 +84,14 @@ namespace EvreTo.角色类.青铜石像sdajf
         }
 
 
-        // 执行击倒 - 第一步版本
+        // 执行击倒（默认方向与力度）
         public void 执行击倒()
         {
-            执行击倒1();
+            执行击倒带参数();
         }
 
         // 直接执行击倒逻辑（内部使用）
-        public void 执行击倒1(Vector3? 攻击方向 = null, float? 自定义力度 = null)
+        public void 执行击倒带参数(Vector3? 攻击方向 = null, float? 自定义力度 = null)
         {
             // Calls are ignored while a knockdown is pending or active. Repeated hits neither
             // restart the timer nor add more force.
@@ -220,9 +220,9 @@ namespace EvreTo.角色类.青铜石像sdajf
         }
 
         // 外部调整击倒时间
-        public void 设置击倒时间(float f)
+        public void 设置击倒时间(float 时间)
         {
-            击倒时间 = f;
+            击倒时间 = 时间;
             // Resetting the timer means an active knockdown runs its full new duration from now.
             计时器 = 0f; // 重置计时器
         }

@@ -107,9 +107,9 @@ namespace EvreTo.角色类.青铜石像sdajf
             }
         }
         
-        public void 修改特效(GameObject fd)
+        public void 修改特效(GameObject 特效)
         {
-            this.特效预制体 = fd;
+            特效预制体 = 特效;
         }
 
         void 启动环技能(Transform 环, Transform 旋转参考)

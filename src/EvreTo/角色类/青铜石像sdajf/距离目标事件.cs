@@ -7,7 +7,7 @@ namespace EvreTo.角色类.青铜石像sdajf
     {
 
       /// <summary>
-      /// Thresholds pair with 距离事件 by index, so both arrays need more than insa entries.
+      /// Thresholds pair with 距离事件 by index, so both arrays need more than 索引 entries.
       /// </summary>
       public float[] 距离事件阈值;
       public UnityEvent[] 距离事件;
@@ -20,28 +20,28 @@ namespace EvreTo.角色类.青铜石像sdajf
             if (此单位) 单位数据 = 此单位.data;
         }
         
-        public void 触发指定索引大于阈值事件(int insa)
+        public void 触发指定索引大于阈值事件(int 索引)
         {
             if (单位数据 != null)
             {
-                if (单位数据.distanceToTarget > 距离事件阈值[insa])
+                if (单位数据.distanceToTarget > 距离事件阈值[索引])
                 {
-                    距离事件[insa].Invoke();
+                    距离事件[索引].Invoke();
                 }
             }
         }
 
 
 
-        public void 触发指定索引小于阈值事件(int insa)
+        public void 触发指定索引小于阈值事件(int 索引)
         {
             if (单位数据 != null)
             {
                 // Greater-than and less-or-equal split at the threshold, so an exactly equal
                 // distance fires only through this method.
-                if (单位数据.distanceToTarget <= 距离事件阈值[insa])
+                if (单位数据.distanceToTarget <= 距离事件阈值[索引])
                 {
-                    距离事件[insa].Invoke();
+                    距离事件[索引].Invoke();
                 }
             }
         }

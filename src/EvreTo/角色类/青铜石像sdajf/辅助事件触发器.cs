@@ -23,6 +23,6 @@ namespace EvreTo.角色类.青铜石像sdajf
         /// <summary>
         /// Called with no argument, this disables the trigger.
         /// </summary>
-        public void 设置启用(bool d = false) => 是否启用 = d;
+        public void 设置启用(bool 启用 = false) => 是否启用 = 启用;
     }
 }
