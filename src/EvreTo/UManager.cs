@@ -85,9 +85,9 @@ namespace EvreTo
             {
                 for (int j = 0; j < mats.Length; j++)
                 {
-                    // The bool cast uses Unity's overloaded null test, so destroyed material
+                    // The test uses Unity's overloaded bool conversion, so destroyed material
                     // references are skipped as well.
-                    if ((bool)(UnityEngine.Object)mats[j])
+                    if (mats[j])
                     {
                         // Rebinds each material to the shader of the same name found in the
                         // running game.
@@ -152,7 +152,7 @@ namespace EvreTo
          sb.LoadAsset<GameObject>("青铜龙象服饰_裙甲"), 便携添加工具.对象类.服饰);
 
 
-            GameObject cl = 便携添加工具.注册创建游戏对象自动id分配(sb.LoadAsset<GameObject>("火焰箭矢sdcg"), 便携添加工具.对象类.抛射物);
+            GameObject 火焰箭矢 = 便携添加工具.注册创建游戏对象自动id分配(sb.LoadAsset<GameObject>("火焰箭矢sdcg"), 便携添加工具.对象类.抛射物);
 
             GameObject[] 临时集合填充 = sb.LoadAllAssets<GameObject>();
 
@@ -166,11 +166,11 @@ namespace EvreTo
                        ger: null));
             var 技能5 = 游戏内容工具.注册能力(懒得发字典添加物品类.Instance.创建物品("白色冲击波", sb.LoadAsset<GameObject>("白色冲击波45f"), new DatabaseID(-3, 52033425),
                         ger: null));
-            var g1 = 游戏内容工具.注册能力(懒得发字典添加物品类.Instance.创建物品("红色冲击波", sb.LoadAsset<GameObject>("红色冲击波45fdsd"), new DatabaseID(-3, 52033426),
+            var 红色冲击波 = 游戏内容工具.注册能力(懒得发字典添加物品类.Instance.创建物品("红色冲击波", sb.LoadAsset<GameObject>("红色冲击波45fdsd"), new DatabaseID(-3, 52033426),
                     ger: null));
             // The red shockwave spawns the same minion blueprint, so it needs its own spawner
             // component on the prefab.
-            g1.GetComponentInChildren<周围随机位置生成单位>().单位蓝图 = 火蝠;
+            红色冲击波.GetComponentInChildren<周围随机位置生成单位>().单位蓝图 = 火蝠;
 
             var 技能6 = 便携添加工具.注册创建游戏对象自动id分配(sb.LoadAsset<GameObject>("纯粹火焰吐息"), 便携添加工具.对象类.技能);
 
