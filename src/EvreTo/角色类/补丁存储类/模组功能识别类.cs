@@ -1,5 +1,4 @@
 using UnityEngine;
-using EvreTo.角色类.补丁存储类;
 
 namespace EvreTo.角色类.补丁存储类
 {
@@ -14,12 +13,12 @@ namespace EvreTo.角色类.补丁存储类
         void Start()
         {
             // 检查是否有效且激活
-            if ((UnityEngine.Object)base.gameObject != (UnityEngine.Object)null && base.gameObject.activeInHierarchy)
+            if (gameObject != null && gameObject.activeInHierarchy)
             {
                 // 将组件添加到实体集合
                 补丁是否开启静态类.添加实体(this);
                 _isAdded = true;
-                UnityEngine.Debug.Log($"[模组] 实体 {gameObject.name} 已添加识别类");
+                Debug.Log($"[模组] 实体 {gameObject.name} 已添加识别类");
             }
         }
 
@@ -31,7 +30,7 @@ namespace EvreTo.角色类.补丁存储类
             {
                 // 从实体集合移除
                 补丁是否开启静态类.移除实体(this);
-                UnityEngine.Debug.Log($"[模组] 实体 {gameObject.name} 已移除识别类");
+                Debug.Log($"[模组] 实体 {gameObject.name} 已移除识别类");
             }
         }
 
@@ -43,7 +42,7 @@ namespace EvreTo.角色类.补丁存储类
         void OnEnable()
         {
             // 重新启用时重新添加（防止被意外移除）
-            if ((UnityEngine.Object)base.gameObject != (UnityEngine.Object)null && base.gameObject.activeInHierarchy)
+            if (gameObject != null && gameObject.activeInHierarchy)
             {
                 // 重新添加到实体集合
                 补丁是否开启静态类.添加实体(this);
