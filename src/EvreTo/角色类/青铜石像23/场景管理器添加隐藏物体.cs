@@ -11,7 +11,6 @@ namespace EvreTo.角色类.青铜石像23
         void Awake()
 		{
 			SceneManager.sceneLoaded += SceneLoaded;
-			return;
 		}
 
         void OnDestroy()
@@ -25,17 +24,14 @@ namespace EvreTo.角色类.青铜石像23
         /// </summary>
         public void SceneLoaded(Scene scene, LoadSceneMode loadSceneMode)
 		{
-			bool 判断是否是目标场景 = scene.name == "05_AsiaTemple_VC";
-			if (判断是否是目标场景)
+			if (scene.name == "05_AsiaTemple_VC")
 			{
                 // 实例化预制体
-                GameObject 隐藏物体 = UnityEngine.Object.Instantiate<GameObject>(UManager.modsb.LoadAsset<GameObject>("青龙石像隐藏项目"));
+                GameObject 隐藏物体 = Instantiate(UManager.modsb.LoadAsset<GameObject>("青龙石像隐藏项目"));
                 
                 // 把位置设置为 0,0,0
                 隐藏物体.transform.position = Vector3.zero;
 			}
-			
-			return;
 		}
     }
 }

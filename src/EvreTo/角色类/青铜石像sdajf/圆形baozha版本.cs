@@ -19,20 +19,19 @@ namespace EvreTo.角色类.青铜石像sdajf
 				// there is one.
 				if (召唤者 == null)
 				{
-					TeamHolder componentInParent = base.transform.root.GetComponent<TeamHolder>();
-					if (componentInParent != null)
+					TeamHolder 根物体队伍 = transform.root.GetComponent<TeamHolder>();
+					if (根物体队伍 != null)
 					{
-						召唤者 = componentInParent.GetComponent<Unit>();
+						召唤者 = 根物体队伍.GetComponent<Unit>();
 					}
 				}
-				Damagable healthHandler = 受影响者.data.healthHandler;
-				healthHandler.TakeDamage(this.伤害, base.transform.position, 召唤者, DamageType.Default);
+				受影响者.data.healthHandler.TakeDamage(伤害, transform.position, 召唤者, DamageType.Default);
 				Rigidbody[] allRigs = 受影响者.data.allRigs.AllRigs;
 				for (int i = 0; i < allRigs.Length; i++)
 				{
 					// One direction, taken from the main rig, is used for every part. Acceleration
 					// ignores mass, so light and heavy parts get the same push.
-					allRigs[i].AddForce((受影响者.data.mainRig.position - base.transform.position).normalized * this.力度大小, ForceMode.Acceleration);
+					allRigs[i].AddForce((受影响者.data.mainRig.position - transform.position).normalized * 力度大小, ForceMode.Acceleration);
 				}
 			}
 		}
