@@ -233,9 +233,6 @@ namespace EvreTo.角色类.青铜石像sdajf
             // The target is sampled once, so the ring lands where the target stood when the skill
             // began.
             Vector3 目标位置 = 此单位数据.targetData.mainRig.position;
-            世界起始位置 = 环.position;
-            世界起始旋转 = 环.rotation;
-            世界起始缩放 = 环.localScale;
 
             Vector3 上升目标位置 = 目标位置 + Vector3.up * 上升高度;
 
@@ -243,7 +240,6 @@ namespace EvreTo.角色类.青铜石像sdajf
                 旋转参考.rotation, 世界起始位置, 世界起始旋转, 世界起始缩放);
 
             Vector3 坠落目标点 = 目标位置;
-            bool 检测到地面 = false;
 
             
             
@@ -257,7 +253,6 @@ namespace EvreTo.角色类.青铜石像sdajf
 
             if (Physics.Raycast(射线, out 击中信息, 100f,512)) // 512是地面层级
             {
-                检测到地面 = true;
                 坠落目标点 = 击中信息.point;
                 Debug.Log("检测到地面，击中点: " + 坠落目标点);
             }
@@ -272,7 +267,7 @@ namespace EvreTo.角色类.青铜石像sdajf
             if (特效预制体 != null)
             {
                 GameObject 特效 = Instantiate(特效预制体, 坠落目标点, Quaternion.identity);
-                TeamHolder.AddTeamHolder(特效,this.gameObject);
+                TeamHolder.AddTeamHolder(特效, gameObject);
             }
 
             if (恢复位置)
