@@ -31,8 +31,7 @@ namespace youMod_Name.物品添加类
                 // if the field is missing or is not a Dictionary<DatabaseID, Object>.
                 var field = typeof(AssetLoader)
                .GetField("m_nonStreamableAssets", BindingFlags.NonPublic | BindingFlags.Instance);
-                var dict = field?.GetValue(资源加载器) as Dictionary<DatabaseID, Object>;
-                return dict;
+                return field?.GetValue(资源加载器) as Dictionary<DatabaseID, Object>;
             }
         }
         public static Dictionary<DatabaseID, T> 获取字典<T>(string 字段名) where T : UnityEngine.Object
@@ -40,7 +39,7 @@ namespace youMod_Name.物品添加类
             // The as cast needs the field's exact generic type. A field holding
             // Dictionary<DatabaseID, Object> comes back null when requested as GameObject.
             var field = typeof(LandfallContentDatabase).GetField(字段名,
-             System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+             BindingFlags.NonPublic | BindingFlags.Instance);
             return field?.GetValue(内容数据库) as Dictionary<DatabaseID, T>;
         }
         #endregion
@@ -50,10 +49,9 @@ namespace youMod_Name.物品添加类
         /// </summary>
         public static GameObject 获取原版内容游戏物品(string 字典名, DatabaseID id)
         {
-            var 字段 = 获取字典<GameObject>(字典名);
             // Throws KeyNotFoundException if id is absent, and NullReferenceException if the
             // dictionary came back null.
-            return 字段[id];
+            return 获取字典<GameObject>(字典名)[id];
         }
     }
 }
