@@ -51,7 +51,7 @@ namespace EvreTo.角色类.青铜石像23
             while (最大火球数量 > 0 && 火球列表.Count > 0 && 火球列表.Count + 每次生成数量 > 最大火球数量)
             {
                 // 销毁最旧的火球（如果还存在）
-                if (火球列表.Count > 0 && 火球列表[0] != null)
+                if (火球列表[0] != null)
                 {
                     Destroy(火球列表[0]);
                     火球列表.RemoveAt(0);
