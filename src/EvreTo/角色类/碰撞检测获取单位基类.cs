@@ -78,7 +78,7 @@ namespace EvreTo.角色类
                 }
                 if (!是否生效) continue;
                 单位集.Add(碰撞到的单位);
-                // ✅ 检查是否已存在相同效果
+                // 检查是否已存在相同效果
                 if (效果设置)
                 {
                     var 叠加效果 = UnitEffectBase.AddEffectToTarget(检测集[i].transform.gameObject, 效果设置);
