@@ -50,7 +50,7 @@ namespace EvreTo.角色类.青铜石像23
                 单位缓存 = transform.root.GetComponent<Unit>();
                 if (单位缓存 != null)
                 {
-                    数据引用 = this.单位缓存.data;
+                    数据引用 = 单位缓存.data;
                 }
                 else
                 {

@@ -42,7 +42,7 @@ namespace EvreTo.角色类.青铜石像23
             {
                 // Points land on a ring from 3 to 生成半径, dropped onto layer index 9. 单位蓝图 must be
                 // assigned.
-                单位蓝图.Spawn(工具类.地面获取位置(工具类.获取圆环随机点位(this.transform.position, 3, 生成半径), 9), Quaternion.identity, 队伍信息, 1f);
+                单位蓝图.Spawn(工具类.地面获取位置(工具类.获取圆环随机点位(transform.position, 3, 生成半径), 9), Quaternion.identity, 队伍信息, 1f);
             }
         }
     }
