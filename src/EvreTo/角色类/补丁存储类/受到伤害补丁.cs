@@ -80,7 +80,7 @@ namespace EvreTo.角色类.补丁存储类
                 // Unloading a scene turns the patch off, so entities in the next scene must
                 // register again.
                 开启补丁 = false;
-                UnityEngine.Debug.Log($"[模组] 场景 {scene.name} 卸载，已清空实体列表");
+                Debug.Log($"[模组] 场景 {scene.name} 卸载，已清空实体列表");
             }
         }
 
@@ -97,11 +97,11 @@ namespace EvreTo.角色类.补丁存储类
 
                 if (开启补丁)
                 {
-                    UnityEngine.Debug.Log($"[模组] 当前有 {模组实体列表.Count} 个实体，补丁已启用");
+                    Debug.Log($"[模组] 当前有 {模组实体列表.Count} 个实体，补丁已启用");
                 }
                 else
                 {
-                    UnityEngine.Debug.Log("[模组] 没有有效实体，补丁已禁用");
+                    Debug.Log("[模组] 没有有效实体，补丁已禁用");
                 }
             }
         }
@@ -145,7 +145,7 @@ namespace EvreTo.角色类.补丁存储类
             {
                 模组实体列表.Clear();
                 开启补丁 = false;
-                UnityEngine.Debug.Log("[模组] 手动清空实体列表");
+                Debug.Log("[模组] 手动清空实体列表");
             }
         }
 

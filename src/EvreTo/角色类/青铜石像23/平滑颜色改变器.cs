@@ -145,7 +145,7 @@ namespace EvreTo.角色类.青铜石像23
         /// Start values are read from the materials at this moment, so an interrupted fade
         /// continues from what is shown instead of jumping back to base.
         /// </summary>
-        private System.Collections.IEnumerator 过渡协程(float 目标程度, float 时间)
+        private IEnumerator 过渡协程(float 目标程度, float 时间)
         {
             // 保存起始值
             var 起始值列表 = new List<(Color, Color)>();

@@ -80,7 +80,7 @@ namespace EvreTo.角色类.青铜石像23
             }
         }
 
-        void 触发烫伤(Landfall.TABS.Unit 烫伤单位)
+        void 触发烫伤(Unit 烫伤单位)
         {
             烫伤单位.data.healthHandler.TakeDamage(伤害, transform.position, null, DamageType.Default);
         }
